@@ -105,7 +105,7 @@ namespace DataDynamics.Analysis.Schema {
 			QueryFields = queryFields.ToList();
 			Dimensions = dimensions.ToList();
 		}
-		public string Name { get; }
+		internal string Name { get; }
 		internal List<QueryFieldBuilder> QueryFields { get; }
 		internal List<DimensionBuilder> Dimensions { get; }
 	}

@@ -33,7 +33,7 @@ namespace DataDynamics.Analysis.DataSources {
 namespace DataDynamics.Analysis.Permissions {
 	/// <summary>Held as given: the stand-in has nothing that permissions limit.</summary>
 	public class StaticPermissions {
-		public StaticPermissions( string permissions ) { Value = permissions; }
-		public string Value { get; }
+		readonly string permissions;
+		public StaticPermissions( string permissions ) { this.permissions = permissions; }
 	}
 }
