@@ -127,11 +127,11 @@ namespace DataDynamics.Analysis.Schema {
 			foreach ( KeyValuePair<string, Type> column in mappings ) {
 				builder.AddQueryFields( new SimpleFieldBuilder( column.Key ) );
 				TypeCode code = Type.GetTypeCode( column.Value );
-				FieldBuilder field = code >= TypeCode.SByte && code <= TypeCode.Decimal
-					? ( FieldBuilder ) new MeasureBuilder( column.Key ) : new AttributeBuilder( column.Key );
+				bool numeric = code >= TypeCode.SByte && code <= TypeCode.Decimal;
+				FieldBuilder field = numeric ? ( FieldBuilder ) new MeasureBuilder( column.Key ) : new AttributeBuilder( column.Key );
 				field.Expression = "=Fields!" + column.Key + ".Value";
 				field.DataType = column.Value;
-				( field is MeasureBuilder ? ( DimensionBuilder ) measures : attributes ).AddField( field );
+				( numeric ? ( DimensionBuilder ) measures : attributes ).AddField( field );
 			}
 			builder.AddDimension( attributes );
 			builder.AddDimension( measures );
