@@ -221,7 +221,7 @@ namespace SampleSchemaBuilder {
 			//11-- create year level and add to hierarchy
 			LevelBuilder level = new LevelBuilder( "Year" )
 				//set value expression
-				.SetExpression<DateTime>( "=Fields!PubDate_Year.Value" )
+				.SetExpression<int>( "=Fields!PubDate_Year.Value" )
 				//build a caption expression
 				.SetCaptionExpression( "=Fields!PubDate_Year.Value" );
 
@@ -303,7 +303,7 @@ namespace SampleSchemaBuilder {
 
 			// A book with several authors is repeated once per author with identical figures. A
 			// sum over rows counts BU1032's ytd_sales of 4095 twice, giving 8190.
-			dt.Rows.Add(new object[] { "BU1032", "The Busy Executive's Database Guide", "business    ", "1389", 19.99, 5000.0, 10, 4095, "An overview of available database systems with emphasis on common business applications. Illustrated.", new DateTime(1991, 6, 12), "409-56-7008", "Green", "Marjorie" });
+			dt.Rows.Add(new object[] { "BU1032", "The Busy Executive's Database Guide", "business    ", "1389", 19.99, 5000.0, 10, 4095, "An overview of available database systems with emphasis on common business applications. Illustrated.", new DateTime(1991, 6, 12), "213-46-8915", "Green", "Marjorie" });
 			dt.Rows.Add(new object[] { "BU1032", "The Busy Executive's Database Guide", "business    ", "1389", 19.99, 5000.0, 10, 4095, "An overview of available database systems with emphasis on common business applications. Illustrated.", new DateTime(1991, 6, 12), "409-56-7008", "Bennet", "Abraham" });
 			dt.Rows.Add(new object[] { "BU1111", "Cooking with Computers: Surreptitious Balance Sheets", "business    ", "1389", 11.95, 5000.0, 10, 3876, "Helpful hints on how to use your electronic resources to the best advantage.", new DateTime(1991, 6, 9), "267-41-2394", "O'Leary", "Michael" });
 			// Authors also repeat across books. 724-80-9391 appears here and on PS1372, so author

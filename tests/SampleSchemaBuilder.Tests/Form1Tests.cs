@@ -89,6 +89,7 @@ namespace SampleSchemaBuilder.Tests {
 				DataGridView authors = Select( view, "Other Fields", "Author name" );
 				Assert.Equal( "2", Cell( authors, "Ringer Anne", "Order count" ) );
 				Assert.Equal( "6.97", Cell( authors, "Ringer Anne", "Unit Price" ) );
+				Assert.Equal( "1", Cell( authors, "Bennet Abraham", "Order count" ) );
 				Assert.Contains( "business    ", Members( Select( view, "Other Fields", "Type" ) ) );
 
 				DataGridView titles = Select( view, "Other Fields" );
